@@ -13,6 +13,7 @@ public class ObjectPerceptualDiscrimination : MonoBehaviour
     [SerializeField] private GameObject targetButton, lure1Button, lure2Button;
 
     private Dictionary<int, int[]> buttonPositionsDict = new Dictionary<int, int[]>();
+    private Vector2[] originalPositions;
 
     private string currentScene;
     private int currentSceneIndex;
@@ -104,7 +105,7 @@ public class ObjectPerceptualDiscrimination : MonoBehaviour
         Vector2 position3 = lure2Rect.anchoredPosition;
     
        // Store in an array for easy swapping
-        Vector2[] positions = { position1, position2, position3 };
+        Vector2[] positions = originalPositions ??= new[] { position1, position2, position3 };
 
         // Assign target button to the new position
         targetRect.anchoredPosition = positions[targetPosition];

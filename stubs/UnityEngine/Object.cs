@@ -32,7 +32,6 @@ namespace UnityEngine
 
         public static bool operator ==(Object a, Object b) => a is null || a.destroyed ? b is null || b.destroyed : ReferenceEquals(a, b);
         public static bool operator !=(Object a, Object b) => !(a == b);
-        public override string ToString() => name;
     }
 
     public sealed class GameObject : Object

@@ -133,6 +133,7 @@ public class ObjectMnemonicDiscrimination : MonoBehaviour
 
         // Get the next object to display
         currentObject = objectsQueue.Dequeue();
+        clickCount = 0;
 
         // Activate the current object
         currentObject.SetActive(true);

@@ -147,6 +147,8 @@ public class SceneMnemonicDiscrimination : MonoBehaviour
                 StopTimer();
             }
         }
+        else
+            StopTimer();
     }
 
     public void StopTimer()

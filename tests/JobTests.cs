@@ -104,9 +104,10 @@ public class JobTests
         Assert.True(room4.lure.activeSelf);
         Assert.False(room4.target.activeSelf);
         Assert.Contains("Warning: Scene index not found in spawn data file", console.ToString());
+        room4.task.clicked_nochange();
         room4.task.Incorrect();
         Assert.False(room4.dialogue.gameObject.activeSelf);
-        Assert.Contains(Log(), line => line.StartsWith("Total time spent on Room4SceneMnemonicDiscrimination:"));
+        Assert.Equal(2, Log().Count(line => line.StartsWith("Total time spent on Room4SceneMnemonicDiscrimination:")));
 
         var room2 = SceneMnemonic("Room2SceneMnemonicDiscrimination");
         room2.task.clicked_nochange();
@@ -348,19 +349,21 @@ public class JobTests
         task.clickedWrongpart();
         Assert.Equal(Text("Wrongpart"), dialogue.text);
         Assert.False(next.activeSelf);
-        task.clickedWrongpart();
-        Assert.Equal(Text("Wrongpart_thrice"), dialogue.text);
-        Assert.True(next.activeSelf);
-        Assert.Equal(new[] { "Highlight" }, animators[0].triggers);
+        task.clickedCorrect();
+        Assert.Equal(Text("Correct"), dialogue.text);
+        Assert.True(next.activeSelf && animators[0].triggers.Count == 1);
 
         task.OnnextClicked();
         Assert.False(objects[0].activeSelf || next.activeSelf || dialogue.gameObject.activeSelf);
         Assert.True(objects[1].activeSelf && lures[1].activeSelf);
+        task.clickedWrongpart();
+        Assert.False(next.activeSelf);
         task.clickedNochanges();
         Assert.Equal(Text("NoChanges"), dialogue.text);
-        task.clickedCorrect();
-        Assert.Equal(Text("Correct"), dialogue.text);
-        Assert.True(next.activeSelf && animators[1].triggers.Count == 1);
+        task.clickedWrongpart();
+        Assert.Equal(Text("Wrongpart_thrice"), dialogue.text);
+        Assert.True(next.activeSelf);
+        Assert.Equal(new[] { "Highlight" }, animators[1].triggers);
 
         task.OnnextClicked();
         Assert.True(objects[2].activeSelf && targets[2].activeSelf && !lures[2].activeSelf);
@@ -376,8 +379,8 @@ public class JobTests
         string[] log = Log();
         Assert.Equal(new[] { "Target stimulus filename: object1_target.png", "Lure1 stimulus filename: object1_lure.png" }, log[1..3]);
         Assert.Equal(new[] { "Lure stimulus shown", "Lure stimulus shown", "Target stimulus shown" }, log.Where(line => line.EndsWith("stimulus shown")));
-        Assert.Equal(new[] { "Incorrect: Clicked for Object1", "Incorrect: Clicked for Object1", "Incorrect: Clicked for Object1", "Incorrect: Clicked for Object2",
-            "Correct: Clicked for Object2", "Incorrect: Clicked for Object3", "Correct: Clicked for Object3" }, log.Where(line => line.Contains("Clicked for")).Select(line => line.Split(" at ")[0]));
+        Assert.Equal(new[] { "Incorrect: Clicked for Object1", "Incorrect: Clicked for Object1", "Correct: Clicked for Object1", "Incorrect: Clicked for Object2",
+            "Incorrect: Clicked for Object2", "Incorrect: Clicked for Object2", "Incorrect: Clicked for Object3", "Correct: Clicked for Object3" }, log.Where(line => line.Contains("Clicked for")).Select(line => line.Split(" at ")[0]));
         Assert.Contains(log, line => line.StartsWith("Total time spent on Room2ObjectMnemonicDiscrimination:"));
     }
 

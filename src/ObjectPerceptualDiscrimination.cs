@@ -84,7 +84,7 @@ public class ObjectPerceptualDiscrimination : MonoBehaviour
     }
     void JumbleObjectPDButtons()
     {
-        int sceneIndex =  SceneManager.GetActiveScene().buildIndex;;
+        int sceneIndex =  SceneManager.GetActiveScene().buildIndex;
         if (!buttonPositionsDict.ContainsKey(sceneIndex))
         {
             Debug.LogWarning("Scene index not found in button positions file: " + sceneIndex);

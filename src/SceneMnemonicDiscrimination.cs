@@ -10,7 +10,7 @@ public class SceneMnemonicDiscrimination : MonoBehaviour
 {
     [SerializeField] private GameObject target;
     [SerializeField] private GameObject lure;
-    private const string filePath = "spawnData_SMD.txt";
+    private const string fileName = "spawnData_SMD.txt";
     private float startTime;
     private bool isTimerRunning;
     private float infoStartTime;
@@ -64,15 +64,15 @@ public class SceneMnemonicDiscrimination : MonoBehaviour
 
     private bool ReadSpawnData(int sceneIndex)
     {
-        string filePathToRead = Path.Combine(Application.streamingAssetsPath, filePath);
+        string filePath = Path.Combine(Application.streamingAssetsPath, fileName);
 
-        if (!File.Exists(filePathToRead))
+        if (!File.Exists(filePath))
         {
             Debug.LogError("Spawn data file not found!");
             return false;
         }
 
-        string[] lines = File.ReadAllLines(filePathToRead);
+        string[] lines = File.ReadAllLines(filePath);
 
         foreach (var line in lines)
         {

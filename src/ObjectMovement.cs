@@ -71,7 +71,7 @@ public class ObjectMovement : MonoBehaviour
         LoggerManager.Instance.Log("Path: " + FormatPositions(cleanPath));
         LoggerManager.Instance.Log("Times: " + FormatTimes(cleanTimes));
 
-        //Increasing draggcount if object is dragged
+        //Increasing dragCount if object is dragged
         if (!draggedObjects.Contains(gameObject.GetInstanceID()) && sceneName.Contains("Retrival"))
         {
             draggedObjects.Add(gameObject.GetInstanceID());

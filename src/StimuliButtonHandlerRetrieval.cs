@@ -7,7 +7,7 @@ public class StimuliButtonHandlerRetrieval : MonoBehaviour
 
     [SerializeField] private int stimuliCount;
     [SerializeField] private GameObject nextButton;
-    private int draggCount;
+    private int dragCount;
 
     void Awake()
     {
@@ -16,8 +16,8 @@ public class StimuliButtonHandlerRetrieval : MonoBehaviour
 
     public void RegisterDrag()
     {
-        draggCount++;
-        if (draggCount >= stimuliCount)
+        dragCount++;
+        if (dragCount >= stimuliCount)
         {
             nextButton.SetActive(true);
         }

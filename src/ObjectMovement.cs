@@ -7,7 +7,7 @@ using UnityEngine.SceneManagement;
 public class ObjectMovement : MonoBehaviour
 {
     public Transform objectMoved;
-    private Rigidbody r;
+    private Rigidbody rb;
     private Vector3 finalPosition;
     private readonly List<Vector3> path = new();
     private readonly List<float> timestamps = new();   // seconds since Start()
@@ -19,7 +19,7 @@ public class ObjectMovement : MonoBehaviour
 
     void Start()
     {
-        r = objectMoved.GetComponent<Rigidbody>();
+        rb = objectMoved.GetComponent<Rigidbody>();
         startTime = Time.time;
 
         initialRotationOffset = Quaternion.Inverse(Camera.main.transform.rotation) * objectMoved.rotation;
@@ -31,7 +31,7 @@ public class ObjectMovement : MonoBehaviour
         if (EventSystem.current.IsPointerOverGameObject())
             return;
 
-        r.isKinematic = false;
+        rb.isKinematic = false;
 
         // Mouse → world
         var mousePos = Input.mousePosition;
@@ -39,7 +39,7 @@ public class ObjectMovement : MonoBehaviour
         mousePos = Camera.main.ScreenToWorldPoint(new Vector3(mousePos.x, mousePos.y, distanceToCamera));
 
         // Move
-        r.velocity = (mousePos - objectMoved.position) * 25f;
+        rb.velocity = (mousePos - objectMoved.position) * 25f;
 
         // Keep rotation parallel to camera
         objectMoved.rotation = Camera.main.transform.rotation * initialRotationOffset;
@@ -53,8 +53,8 @@ public class ObjectMovement : MonoBehaviour
     {
         string sceneName = SceneManager.GetActiveScene().name;  // Get scene name
 
-        r.isKinematic = true;
-        r.velocity = Vector3.zero;
+        rb.isKinematic = true;
+        rb.velocity = Vector3.zero;
 
         finalPosition = RoundVector(objectMoved.position, 2);
         path.Add(finalPosition);                 // ensure end point is logged

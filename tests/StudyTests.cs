@@ -11,8 +11,8 @@ using Xunit;
 // The scripts share static state (Time, the active scene, the managers' Instance): one test at a time.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-// Each job played as Unity's player plays it: the scene built as its fields need, with the managers, started and clicked.
-public class JobTests
+// Each task played as Unity's player plays it: its scene built as its fields need, with the managers, started and clicked.
+public class StudyTests
 {
     // The study's first scene makes the managers that every later scene uses; then the named scene opens.
     private static void Open(string scene)
